@@ -2,6 +2,8 @@ using System;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
+public enum enumCubePhase {IDLE, ENTER, HOLD, FALL, STOP, OVER, MARK, EXIT}
+
 [Serializable]
 public class GameCubeAction : MonoBehaviour
 {
@@ -111,12 +113,12 @@ public class GameCubeAction : MonoBehaviour
 				}
 				else
 				{
-					itsTransform.Translate(itsSpeed2 * Time.deltaTime);
+					itsTransform.Translate(itsSpeed2 * Time.deltaTime, Space.World);
 				}
 			}
 			else
 			{
-				itsTransform.Translate(itsSpeed2 * Time.deltaTime);
+				itsTransform.Translate(itsSpeed2 * Time.deltaTime, Space.World);
 			}
 			break;
 		}

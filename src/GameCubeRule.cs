@@ -2,6 +2,8 @@ using System;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
+public enum enumTestStatus {IDLE, ENTER, STOP, OVER, FALL, MARK, DONE, OUT}
+
 [Serializable]
 public class GameCubeRule : MonoBehaviour
 {

@@ -53,7 +53,7 @@ public class MasterController : MonoBehaviour {
         Shader.WarmupAllShaders();
         yield return new WaitForSeconds (0.5f);
 
-        while (itsPhase < enumMasterPhase.ENDED) {
+        while (itsPhase < enumMasterPhase.END) {
             yield return new WaitForSeconds (0.1f);
             itsPhase = (enumMasterPhase.MENU);
 

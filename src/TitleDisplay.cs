@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum enumTitlePhase {OPENING, RUN, ENDING, ENDED, HIDE}
+
 [System.Serializable]
 public class TitleDisplay : MonoBehaviour {
 	
