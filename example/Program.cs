@@ -75,7 +75,7 @@ public static class Program {
 
 		GameObject aWorld = Inactive( "GameWorldController" );
 		aWorld.AddComponent<ScoreManager>();
-		aWorld.AddComponent<TitleDisplay>().itsVersionText = new TextAsset( File.ReadAllText( Path.Combine( AppContext.BaseDirectory, "Version.txt" ) ).Trim() );
+		aWorld.AddComponent<TitleDisplay>().itsVersionText = new TextAsset( File.ReadAllText( Path.Combine( AppContext.BaseDirectory, "Version.txt" ) ) );
 		aWorld.AddComponent<GameSequence>().itsBgmPlayer = aMusic;
 		aWorld.AddComponent<MenuManager>();
 		aWorld.AddComponent<MasterController>();

@@ -81,6 +81,13 @@ public class GameTests {
 		}
 	}
 
+	// Cubes 1 to 4 on the floor, joined left and right.
+	private static void EnterFourInARow () {
+		for ( int aCount = 1; aCount <= 4; aCount++ ) {
+			Enter( aCount, 1, 3 );
+		}
+	}
+
 	private static void Place ( int theCount, params int[] theArms ) {
 		Manager.PlaceCube( theCount );
 		Enter( theCount, theArms );
@@ -168,10 +175,7 @@ public class GameTests {
 	[Fact]
 	public void FourJoinedCubesScoreAndVanish () {
 		StartGame();
-		Enter( 1, 1, 3 );
-		Enter( 2, 1, 3 );
-		Enter( 3, 1, 3 );
-		Enter( 4, 1, 3 );
+		EnterFourInARow();
 		Run( 2.2f );
 		Assert.NotNull( Drawn( "1" ) );
 		Assert.Equal( "    ", string.Concat( Enumerable.Range( 0, 4 ).Select( theColumn => Cell( theColumn, 0 ) ) ) );
@@ -195,10 +199,7 @@ public class GameTests {
 	[Fact]
 	public void TopRowEndsTheGameAndTheScoreTakesItsPlaceInTheTable () {
 		StartGame();
-		Enter( 1, 1, 3 );
-		Enter( 2, 1, 3 );
-		Enter( 3, 1, 3 );
-		Enter( 4, 1, 3 );
+		EnterFourInARow();
 		for ( int i = 0; i < 30 * 120 && Drawn( "Ver 1.0" ) == null; i++ ) {
 			Engine.Step( theFrame );
 		}
