@@ -11,7 +11,7 @@ using UnityEngine;
 public static class Program {
 
 	// A cube's arms, up 1, left 2, down 4, right 8; no arm at all draws a block.
-	private const string theGlyphs = "■╵╴┘╷│┐┤╶└─┴┌├┬┼";
+	private const string itsGlyphs = "■╵╴┘╷│┐┤╶└─┴┌├┬┼";
 
 	public static void Main () {
 		Stopwatch aClock = Stopwatch.StartNew();
@@ -117,7 +117,7 @@ public static class Program {
 			if ( 0 <= aColumn && aColumn < 8 && 0 <= aRow && aRow < 12 ) {
 				char[] aLine = aLines[11 - aRow];
 				aLine[1 + aColumn * 3] = ( aArms & 2 ) != 0 ? '─' : ' ';
-				aLine[2 + aColumn * 3] = theGlyphs[aArms];
+				aLine[2 + aColumn * 3] = itsGlyphs[aArms];
 				aLine[3 + aColumn * 3] = ( aArms & 8 ) != 0 ? '─' : ' ';
 			}
 		}

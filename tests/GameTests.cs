@@ -11,12 +11,12 @@ using Random = UnityEngine.Random;
 // The game as the example builds it, its frames stepped and its buttons pressed as a player would.
 public class GameTests {
 
-	private const float theFrame = 1f / 30;
-	private static readonly string thePrefsFile = Path.Combine( Path.GetTempPath(), "game-tests-prefs.txt" );
+	private const float itsFrame = 1f / 30;
+	private static readonly string itsPrefsFile = Path.Combine( Path.GetTempPath(), "game-tests-prefs.txt" );
 
 	public GameTests () {
-		Environment.SetEnvironmentVariable( "PLAYERPREFS_FILE", thePrefsFile );
-		File.Delete( thePrefsFile );
+		Environment.SetEnvironmentVariable( "PLAYERPREFS_FILE", itsPrefsFile );
+		File.Delete( itsPrefsFile );
 		Start();
 	}
 
@@ -28,13 +28,13 @@ public class GameTests {
 
 	private static void Run ( float theSeconds ) {
 		for ( int i = (int)Math.Round( theSeconds * 30 ); i > 0; i-- ) {
-			Engine.Step( theFrame );
+			Engine.Step( itsFrame );
 		}
 	}
 
 	private static void Press ( params string[] theButtons ) {
 		Array.ForEach( theButtons, Input.PressButton );
-		Engine.Step( theFrame );
+		Engine.Step( itsFrame );
 	}
 
 	private static GUI.Drawn Drawn ( string theText ) {
@@ -65,7 +65,7 @@ public class GameTests {
 		Run( 1 );
 		World<ScoreManager>().StartGame();
 		GameCubeRule.InitializeTable();
-		Engine.Step( theFrame );
+		Engine.Step( itsFrame );
 	}
 
 	// Steps until cube theCount stands at its entry, then deals it again until its arms point the
@@ -73,7 +73,7 @@ public class GameTests {
 	private static void Enter ( int theCount, params int[] theArms ) {
 		Transform aCube;
 		while ( ( aCube = Program.Cubes( Manager.transform ).FirstOrDefault( theCube => theCube.position.y == 6.5f && theCube.position.x == ( theCount - 1 ) % 8 - 3.5f ) ) == null ) {
-			Engine.Step( theFrame );
+			Engine.Step( itsFrame );
 		}
 		for ( int aSeed = 0; theArms.Length > 0 && !Enumerable.Range( 0, 4 ).All( i => aCube.Cast<Transform>().ElementAt( i ).gameObject.renderer.enabled == theArms.Contains( i ) ); aSeed++ ) {
 			Random.InitState( aSeed );
@@ -94,7 +94,7 @@ public class GameTests {
 	}
 
 	private static void WritePrefs ( params int[] theScores ) {
-		File.WriteAllLines( thePrefsFile, theScores.Select( ( theScore, i ) => $"UserPrefs_ScoreRecord_{i + 1:D2}={theScore}" ) );
+		File.WriteAllLines( itsPrefsFile, theScores.Select( ( theScore, i ) => $"UserPrefs_ScoreRecord_{i + 1:D2}={theScore}" ) );
 	}
 
 	// A game scoring 10 per group of five, tallied and slid into the table.
@@ -113,7 +113,7 @@ public class GameTests {
 
 	[Fact]
 	public void StartSlidesInTheTitleAndFadesInTheTable () {
-		Engine.Step( theFrame );
+		Engine.Step( itsFrame );
 		Assert.Null( Drawn( "High Score" ) );
 		Assert.True( Drawn( "Ver 1.0" ).rect.y < 0 );
 		Run( 1.5f );
@@ -187,7 +187,7 @@ public class GameTests {
 		ScoreManager aScore = World<ScoreManager>();
 		aScore.AddScore( 4, 3 );
 		aScore.AddScore( 5, 2 );
-		Engine.Step( theFrame );
+		Engine.Step( itsFrame );
 		Assert.Equal( new[] { "Score", "11", "Bonus Point", "Bonus Rate", "5", "3" }, GUI.drawn.Select( theDrawn => theDrawn.text ).Take( 6 ) );
 		aScore.TallyUp();
 		Run( 1.5f );
@@ -201,14 +201,14 @@ public class GameTests {
 		StartGame();
 		EnterFourInARow();
 		for ( int i = 0; i < 30 * 120 && Drawn( "Ver 1.0" ) == null; i++ ) {
-			Engine.Step( theFrame );
+			Engine.Step( itsFrame );
 		}
 		Assert.Null( GameObject.Find( "BgmPlayer" ) );
 		Assert.All( Program.Cubes( Manager.transform ), theCube => Assert.Equal( 10, theCube.position.y ) );
 		Run( 1 );
 		string aScore = GUI.drawn.Single( theDrawn => theDrawn.rect.x == 335 && theDrawn.rect.y == 110 ).text;
 		Assert.True( int.Parse( aScore ) > 0 );
-		Assert.Contains( "UserPrefs_ScoreRecord_01=" + aScore, File.ReadAllText( thePrefsFile ) );
+		Assert.Contains( "UserPrefs_ScoreRecord_01=" + aScore, File.ReadAllText( itsPrefsFile ) );
 		Press( "Submit" );
 		Run( 3.5f );
 		Assert.NotNull( Drawn( "Score" ) );
@@ -236,12 +236,12 @@ public class GameTests {
 	public void PublicCallsThatOtherScriptsUse () {
 		Run( 1 );
 		World<ScoreManager>().HideScore();
-		Engine.Step( theFrame );
+		Engine.Step( itsFrame );
 		Assert.Null( Drawn( "High Score" ) );
 		World<ScoreManager>().ShowScore();
 		Matrix4x4 aMatrix = ScreenManager.GetGuiMatrix( new Vector2 { x = 5 }, 2, 0 );
 		World<TitleDisplay>().ChangeGuiMatrix( aMatrix );
-		Engine.Step( theFrame );
+		Engine.Step( itsFrame );
 		Assert.NotNull( Drawn( "High Score" ) );
 		Assert.Equal( aMatrix, GUI.matrix );
 		BgmPlayer.SetSoundVolume( 0.5f );
@@ -265,7 +265,7 @@ public class GameTests {
 		}
 		aScore.TallyUp();
 		aScore.AddScore( 4, 20 );
-		Engine.Step( theFrame );
+		Engine.Step( itsFrame );
 		Assert.NotNull( Drawn( "1111111" ) );
 	}
 
@@ -276,15 +276,15 @@ public class GameTests {
 		Assert.NotNull( Drawn( "90\n70\n" ) );
 		Assert.Equal( 178, Drawn( "70" ).rect.y );
 		Assert.NotNull( Drawn( "50\n0\n0\n0\n0\n0\n0\n" ) );
-		Assert.Contains( "UserPrefs_ScoreRecord_03=70", File.ReadAllText( thePrefsFile ) );
+		Assert.Contains( "UserPrefs_ScoreRecord_03=70", File.ReadAllText( itsPrefsFile ) );
 
 		WritePrefs( 100, 100, 100, 100, 100, 100, 100, 100, 100, 100 );
-		string aSaved = File.ReadAllText( thePrefsFile );
+		string aSaved = File.ReadAllText( itsPrefsFile );
 		Finish( 7 );
 		Assert.NotNull( Drawn( "↓ :" ) );
 		Finish( 0 );
 		Assert.Null( Drawn( "0" ) );
-		Assert.Equal( aSaved, File.ReadAllText( thePrefsFile ) );
+		Assert.Equal( aSaved, File.ReadAllText( itsPrefsFile ) );
 	}
 
 	[Fact]
@@ -305,7 +305,7 @@ public class GameTests {
 	[Fact]
 	public void BgmPlayerCountsBeatsAndOnlyTheFirstStopFadesIt () {
 		BgmPlayer aPlayer = ((GameObject)Object.Instantiate( World<GameSequence>().itsBgmPlayer, Vector3.zero, Quaternion.identity )).GetComponent<BgmPlayer>();
-		Engine.Step( theFrame );
+		Engine.Step( itsFrame );
 		Assert.Equal( 1, aPlayer.GetBeatCount() );
 		Run( 1 );
 		Assert.Equal( 3, aPlayer.GetBeatCount() );

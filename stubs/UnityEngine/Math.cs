@@ -39,7 +39,7 @@ namespace UnityEngine {
 	public struct Quaternion {
 
 		internal Numerics.Quaternion itsValue;
-		private const float theRadians = MathF.PI / 180;
+		private const float itsRadians = MathF.PI / 180;
 
 		private Quaternion ( Numerics.Quaternion theValue ) { itsValue = theValue; }
 
@@ -47,11 +47,11 @@ namespace UnityEngine {
 
 		// Unity's order: about z, then x, then y.
 		public static Quaternion Euler ( float theX, float theY, float theZ ) {
-			return new Quaternion( Numerics.Quaternion.CreateFromYawPitchRoll( theY * theRadians, theX * theRadians, theZ * theRadians ) );
+			return new Quaternion( Numerics.Quaternion.CreateFromYawPitchRoll( theY * itsRadians, theX * itsRadians, theZ * itsRadians ) );
 		}
 
 		public static Quaternion AngleAxis ( float theAngle, Vector3 theAxis ) {
-			return new Quaternion( Numerics.Quaternion.CreateFromAxisAngle( Numerics.Vector3.Normalize( theAxis.ToNumerics() ), theAngle * theRadians ) );
+			return new Quaternion( Numerics.Quaternion.CreateFromAxisAngle( Numerics.Vector3.Normalize( theAxis.ToNumerics() ), theAngle * itsRadians ) );
 		}
 
 		public static Quaternion Inverse ( Quaternion theValue ) {
