@@ -56,10 +56,10 @@ public class BgmPlayer : MonoBehaviour
 		itsBeatCount = Mathf.Min(checked(Mathf.FloorToInt((Time.time - itsStartOffset - itsLoopStart) / itsLoopTime * itsBeatTotal) + 1), itsBeatTotal);
 		if (itsBeatCount != num)
 		{
-			// A negative beat means the offset has not yet passed since the clip restarted. After
-			// the first loop it is the previous loop's tail, so it wraps; in the first loop it
-			// holds at 0.
-			if (itsBeatCount < 0)
+			// A beat of 0 or below means the offset has not yet passed since the clip restarted.
+			// After the first loop it is the previous loop's tail, so it wraps (0 to itsBeatTotal);
+			// in the first loop it holds at 0.
+			if (itsBeatCount <= 0)
 			{
 				if (1 < itsLoopCount)
 				{

@@ -193,7 +193,11 @@ public class GameCubeRule : MonoBehaviour
 	public virtual void DeleteCube()
 	{
 		itsTestStatus = enumTestStatus.IDLE;
-		itsMapTable[XyToIndex(itsPosX, itsPosY)] = null;
+		// A cube still entering or falling holds no cell: its row is 10 or an old one.
+		if (itsPosY < 9 && itsMapTable[XyToIndex(itsPosX, itsPosY)] == this)
+		{
+			itsMapTable[XyToIndex(itsPosX, itsPosY)] = null;
+		}
 	}
 
 	/// <summary>

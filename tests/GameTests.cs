@@ -212,6 +212,10 @@ public class GameTests {
 		Press( "Submit" );
 		Run( 3.5f );
 		Assert.NotNull( Drawn( "Score" ) );
+		// The second game's first cube is falling and its second is hanging: both go back too.
+		Manager.WithdrawCubes();
+		Run( 0.1f );
+		Assert.All( Program.Cubes( Manager.transform ), theCube => Assert.Equal( 10, theCube.position.y ) );
 	}
 
 	[Fact]
@@ -315,6 +319,12 @@ public class GameTests {
 		Assert.True( aPlayer );
 		Run( 0.2f );
 		Assert.False( aPlayer );
+
+		// Before the offset has passed, a later loop reports the previous loop's last beat.
+		aPlayer = ((GameObject)Object.Instantiate( World<GameSequence>().itsBgmPlayer, Vector3.zero, Quaternion.identity )).GetComponent<BgmPlayer>();
+		aPlayer.itsStartOffset = 0.3f;
+		Run( 48f / 7 + 0.1f );
+		Assert.Equal( 16, aPlayer.GetBeatCount() );
 	}
 
 	[Fact]
