@@ -1,6 +1,6 @@
 using System;
+using System.Collections;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 [Serializable]
 public class BgmPlayer : MonoBehaviour
@@ -19,10 +19,6 @@ public class BgmPlayer : MonoBehaviour
 	private float itsFadeSpeed;
 	public static float itsSoundVolume = 0.3f;
 
-	public BgmPlayer()
-	{
-	}
-
 	public virtual void Awake()
 	{
 		itsLoopCount = 0;
@@ -33,28 +29,27 @@ public class BgmPlayer : MonoBehaviour
 		itsFadeSpeed = 0;
 	}
 
-	public virtual global::System.Collections.IEnumerator Start()
+	public virtual IEnumerator Start()
 	{
-		itsAudioSource = ((Component)this).audio;
+		itsAudioSource = audio;
 		itsAudioSource.volume = itsSoundVolume;
 		while (true)
 		{
-			itsLoopCount = checked(itsLoopCount + 1);
+			itsLoopCount += 1;
 			itsLoopStart = Time.time;
-			itsAudioSource.PlayOneShot(itsAudioClip, (float)1);
+			itsAudioSource.PlayOneShot(itsAudioClip, 1);
 			yield return new WaitForSeconds(itsLoopTime);
 		}
 	}
 
 	public virtual void Update()
 	{
-		int num = default(int);
-		num = itsBeatCount;
+		int theLastBeat = itsBeatCount;
 		// Beat number within the current loop, from 1 up to itsBeatTotal, shifted back by
 		// itsStartOffset. With itsLoopTime 8, itsBeatTotal 16 and offset 0, 2 s into a loop gives
 		// floor(4) + 1 = 5.
-		itsBeatCount = Mathf.Min(checked(Mathf.FloorToInt((Time.time - itsStartOffset - itsLoopStart) / itsLoopTime * itsBeatTotal) + 1), itsBeatTotal);
-		if (itsBeatCount != num)
+		itsBeatCount = Mathf.Min(Mathf.FloorToInt((Time.time - itsStartOffset - itsLoopStart) / itsLoopTime * itsBeatTotal) + 1, itsBeatTotal);
+		if (itsBeatCount != theLastBeat)
 		{
 			// A beat of 0 or below means the offset has not yet passed since the clip restarted.
 			// After the first loop it is the previous loop's tail, so it wraps (0 to itsBeatTotal);
@@ -63,7 +58,7 @@ public class BgmPlayer : MonoBehaviour
 			{
 				if (1 < itsLoopCount)
 				{
-					itsBeatCount = checked(itsBeatCount + itsBeatTotal);
+					itsBeatCount += itsBeatTotal;
 				}
 				else
 				{
@@ -86,9 +81,9 @@ public class BgmPlayer : MonoBehaviour
 			itsFadeScale -= itsFadeSpeed * Time.deltaTime;
 			if (0 >= itsFadeScale)
 			{
-				itsAudioSource.volume = (float)0;
+				itsAudioSource.volume = 0;
 				// A finished fade destroys the whole player object.
-				Object.Destroy((Object)((Component)this).gameObject);
+				Destroy(gameObject);
 			}
 			else
 			{
@@ -128,9 +123,5 @@ public class BgmPlayer : MonoBehaviour
 	public static void SetSoundVolume(float theValue)
 	{
 		itsSoundVolume = theValue;
-	}
-
-	public virtual void Main()
-	{
 	}
 }
