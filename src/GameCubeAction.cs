@@ -1,6 +1,6 @@
 using System;
+using System.Collections;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 public enum enumCubePhase {IDLE, ENTER, HOLD, FALL, STOP, OVER, MARK, EXIT}
 
@@ -25,14 +25,10 @@ public class GameCubeAction : MonoBehaviour
 	private int itsTurningStatus;
 	private float itsTurningTime;
 
-	public GameCubeAction()
-	{
-	}
-
 	public virtual void Awake()
 	{
 		// The statics are shared by every cube and filled by the first Awake only.
-		if (!(bool)(Object)itsGameSequence)
+		if (!itsGameSequence)
 		{
 			itsGameSequence = GameObject.Find("GameWorldController").GetComponent<GameSequence>();
 			itsWait1 = 0.42857143f;
@@ -40,13 +36,13 @@ public class GameCubeAction : MonoBehaviour
 			// Entering moves 2 units down over itsWait1, and falling is three times faster. Speeds
 			// are negative in y, so itsStopMargin is a negative one-frame step with 10% slack.
 			itsSpeed1 = Vector3.up * (-2f / itsWait1);
-			itsSpeed2 = itsSpeed1 * (float)3;
+			itsSpeed2 = itsSpeed1 * 3;
 			itsStopMargin = itsSpeed2.y * 1.1f;
 		}
-		itsTransform = ((Component)this).transform;
-		itsConnector = ((Component)this).GetComponent<GameCubeConnector>();
-		itsRule = ((Component)this).GetComponent<GameCubeRule>();
-		itsStandbyQueue = ((Component)this).GetComponent<StandbyQueue>();
+		itsTransform = transform;
+		itsConnector = GetComponent<GameCubeConnector>();
+		itsRule = GetComponent<GameCubeRule>();
+		itsStandbyQueue = GetComponent<StandbyQueue>();
 		itsPhase = enumCubePhase.IDLE;
 		itsBasePosition = itsTransform.position;
 		itsDirection = 0;
@@ -55,7 +51,7 @@ public class GameCubeAction : MonoBehaviour
 
 	public virtual void Update()
 	{
-		RaycastHit raycastHit = default(RaycastHit);
+		RaycastHit raycastHit;
 		switch (itsPhase)
 		{
 		case enumCubePhase.ENTER:
@@ -72,14 +68,14 @@ public class GameCubeAction : MonoBehaviour
 					{
 						itsTurningStatus = 1;
 						// itsDirection cycles through 0..3. TurnL counts up and TurnR counts down.
-						itsDirection = itsDirection >= 3 ? 0 : checked(itsDirection + 1);
+						itsDirection = itsDirection >= 3 ? 0 : itsDirection + 1;
 						itsTurningTime = Time.time + 0.158f;
 					}
 				}
 				else if (Input.GetButtonDown("TurnR"))
 				{
 					itsTurningStatus = -1;
-					itsDirection = 0 >= itsDirection ? 3 : checked(itsDirection - 1);
+					itsDirection = 0 >= itsDirection ? 3 : itsDirection - 1;
 					itsTurningTime = Time.time + 0.158f;
 				}
 			}
@@ -87,17 +83,14 @@ public class GameCubeAction : MonoBehaviour
 		case enumCubePhase.FALL:
 			if (Physics.Raycast(itsTransform.position, -Vector3.up, out raycastHit, 1.5f))
 			{
-				float num;
-				Vector3 val;
 				// Look one frame ahead; if that step would pass the top of the block below (its y
 				// + 1), snap instead. A hit at y 2.5 gives round(4.0) - 0.5 = 3.5, a half-integer
 				// resting one unit above.
 				if (!(itsTransform.position.y + itsStopMargin * Time.deltaTime >= raycastHit.transform.position.y + 1))
 				{
-					num = Mathf.Round(raycastHit.transform.position.y + 1.5f) - 0.5f;
-					val = itsTransform.position;
-					val.y = num;
-					itsTransform.position = val;
+					Vector3 thePosition = itsTransform.position;
+					thePosition.y = Mathf.Round(raycastHit.transform.position.y + 1.5f) - 0.5f;
+					itsTransform.position = thePosition;
 					itsConnector.SetParent(raycastHit.transform);
 					// CubeStop decides from the resting height whether this landing ends the game.
 					if (itsGameSequence.CubeStop(itsTransform.position.y))
@@ -128,15 +121,15 @@ public class GameCubeAction : MonoBehaviour
 			{
 				// 540 deg/s over 0.158 s is about 85 deg. The snap below lands the cube exactly on
 				// 90 * itsDirection.
-				itsTransform.Rotate(Vector3.forward * (float)540 * (float)itsTurningStatus * Time.deltaTime);
+				itsTransform.Rotate(Vector3.forward * 540 * itsTurningStatus * Time.deltaTime);
 				return;
 			}
-			itsTransform.eulerAngles = Vector3.forward * (float)90 * (float)itsDirection;
+			itsTransform.eulerAngles = Vector3.forward * 90 * itsDirection;
 			itsTurningStatus = 0;
 		}
 	}
 
-	public virtual global::System.Collections.IEnumerator EnterCube()
+	public virtual IEnumerator EnterCube()
 	{
 		if (itsPhase == enumCubePhase.IDLE)
 		{
@@ -162,21 +155,20 @@ public class GameCubeAction : MonoBehaviour
 
 	public virtual void DeleteCube()
 	{
-		GameCubeAction current = this;
 		if (itsPhase == enumCubePhase.STOP)
 		{
 			// Only a resting cube can be deleted; MARK then EXIT blocks a second deletion while
 			// the delay runs.
 			itsPhase = enumCubePhase.MARK;
-			StartCoroutine(current.DeleteSequence());
+			StartCoroutine(DeleteSequence());
 		}
 	}
 
-	private global::System.Collections.IEnumerator DeleteSequence()
+	private IEnumerator DeleteSequence()
 	{
 		itsPhase = enumCubePhase.EXIT;
 		yield return new WaitForSeconds(0.1f);
-		Object.Instantiate((Object)itsDeleteEffect, itsTransform.position, Quaternion.identity);
+		Instantiate(itsDeleteEffect, itsTransform.position, Quaternion.identity);
 		itsConnector.DeleteCube();
 		itsRule.DeleteCube();
 		itsStandbyQueue.DeleteCube();
@@ -188,7 +180,7 @@ public class GameCubeAction : MonoBehaviour
 		itsTurningStatus = 0;
 	}
 
-	public virtual global::System.Collections.IEnumerator Withdraw()
+	public virtual IEnumerator Withdraw()
 	{
 		// This does nothing for idle cubes or ones already leaving. The single-frame wait lets
 		// current Update work finish first.
@@ -196,7 +188,7 @@ public class GameCubeAction : MonoBehaviour
 		{
 			itsPhase = enumCubePhase.EXIT;
 			yield return null;
-			Object.Instantiate((Object)itsDeleteEffect, itsTransform.position, Quaternion.identity);
+			Instantiate(itsDeleteEffect, itsTransform.position, Quaternion.identity);
 			itsConnector.DeleteCube();
 			itsRule.DeleteCube();
 			itsStandbyQueue.DeleteCube();
@@ -206,9 +198,5 @@ public class GameCubeAction : MonoBehaviour
 			itsDirection = 0;
 			itsTurningStatus = 0;
 		}
-	}
-
-	public virtual void Main()
-	{
 	}
 }
