@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 public enum enumTestStatus {IDLE, ENTER, STOP, OVER, FALL, MARK, DONE, OUT}
 
@@ -35,33 +34,19 @@ public class GameCubeRule : MonoBehaviour
 	private GameCubeRule[] itsLinkedCube;
 	private enumTestStatus itsTestStatus;
 
-	public GameCubeRule()
-	{
-	}
-
-	static GameCubeRule()
-	{
-	}
-
 	public virtual void Awake()
 	{
-		int num = default(int);
-		itsTransform = ((Component)this).transform;
-		itsCubeAction = (GameCubeAction)((Component)this).GetComponent(typeof(GameCubeAction));
-		itsConnector = (GameCubeConnector)((Component)this).GetComponent(typeof(GameCubeConnector));
+		itsTransform = transform;
+		itsCubeAction = (GameCubeAction)GetComponent(typeof(GameCubeAction));
+		itsConnector = (GameCubeConnector)GetComponent(typeof(GameCubeConnector));
 		itsCubeLinkInstance = new GameObject[4];
-		num = 0;
-		while (num < 4)
+		for (int i = 0; i < 4; i++)
 		{
 			// Arm index n is turned n * 90 deg about +Z, so 0 is up, 1 left, 2 down and 3 right.
 			// GetNextCube uses the same order.
-			itsCubeLinkInstance[num] = (GameObject)Object.Instantiate((Object)itsCubeLink, itsTransform.position + new Vector3((float)0, 0.23f, -0.5f), Quaternion.identity);
-			itsCubeLinkInstance[num].transform.parent = itsTransform;
-			itsCubeLinkInstance[num].transform.RotateAround(itsTransform.position, Vector3.forward, (float)checked(num * 90));
-			checked
-			{
-				num++;
-			}
+			itsCubeLinkInstance[i] = (GameObject)Instantiate(itsCubeLink, itsTransform.position + new Vector3(0, 0.23f, -0.5f), Quaternion.identity);
+			itsCubeLinkInstance[i].transform.parent = itsTransform;
+			itsCubeLinkInstance[i].transform.RotateAround(itsTransform.position, Vector3.forward, i * 90);
 		}
 		itsCubeCount = 0;
 		itsLinkType = 0;
@@ -71,15 +56,14 @@ public class GameCubeRule : MonoBehaviour
 
 	public virtual void LateUpdate()
 	{
-		int num = default(int);
 		if (itsTestStatus == enumTestStatus.STOP)
 		{
-			num = SearchCubeMain();
+			int theCount = SearchCubeMain();
 			// A group larger than three scores and is removed. Otherwise its marks fall back to
 			// DONE.
-			if (3 < num)
+			if (3 < theCount)
 			{
-				itsScoreManager.AddScore(num, itsCubeCount);
+				itsScoreManager.AddScore(theCount, itsCubeCount);
 				CleanCube(true);
 			}
 			else
@@ -91,18 +75,17 @@ public class GameCubeRule : MonoBehaviour
 
 	public virtual void Setup(int theCount)
 	{
-		float num = default(float);
 		itsCubeCount = theCount;
-		num = UnityEngine.Random.value;
+		float theRandom = UnityEngine.Random.value;
 		// Below 0.01 gives type 5 (all arms) and below 0.1 gives type 4 (up, left, right). Below
 		// 0.9 + 9.6 / count gives type 3 (up, down, 30%) or type 2 (up, left). Only then comes
 		// type 1 (up only). The bound is at least 1 up to count 96, so type 1 first appears after
 		// that; at count 192 the chance is 5%.
-		if (num >= 0.01f)
+		if (theRandom >= 0.01f)
 		{
-			if (num >= 0.1f)
+			if (theRandom >= 0.1f)
 			{
-				if (num >= 0.9f + 9.6f / itsCubeCount)
+				if (theRandom >= 0.9f + 9.6f / itsCubeCount)
 				{
 					itsLinkType = 1;
 				}
@@ -124,9 +107,9 @@ public class GameCubeRule : MonoBehaviour
 		itsLinkHand = new bool[4];
 		// The arm pattern is turned by a random starting rotation.
 		itsLinkHand[itsLinkRotation] = itsLinkTableU[itsLinkType];
-		itsLinkHand[checked(itsLinkRotation + 1) % 4] = itsLinkTableL[itsLinkType];
-		itsLinkHand[checked(itsLinkRotation + 2) % 4] = itsLinkTableD[itsLinkType];
-		itsLinkHand[checked(itsLinkRotation + 3) % 4] = itsLinkTableR[itsLinkType];
+		itsLinkHand[(itsLinkRotation + 1) % 4] = itsLinkTableL[itsLinkType];
+		itsLinkHand[(itsLinkRotation + 2) % 4] = itsLinkTableD[itsLinkType];
+		itsLinkHand[(itsLinkRotation + 3) % 4] = itsLinkTableR[itsLinkType];
 		itsLinkedCube = new GameCubeRule[4];
 		itsCubeLinkInstance[0].renderer.enabled = itsLinkHand[0];
 		itsCubeLinkInstance[1].renderer.enabled = itsLinkHand[1];
@@ -140,9 +123,9 @@ public class GameCubeRule : MonoBehaviour
 		itsActualHand = new bool[4];
 		// The arms are turned further by the player's direction before landing.
 		itsActualHand[theRotation] = itsLinkHand[0];
-		itsActualHand[checked(theRotation + 1) % 4] = itsLinkHand[1];
-		itsActualHand[checked(theRotation + 2) % 4] = itsLinkHand[2];
-		itsActualHand[checked(theRotation + 3) % 4] = itsLinkHand[3];
+		itsActualHand[(theRotation + 1) % 4] = itsLinkHand[1];
+		itsActualHand[(theRotation + 2) % 4] = itsLinkHand[2];
+		itsActualHand[(theRotation + 3) % 4] = itsLinkHand[3];
 		// x in [-4, 4) maps to columns 0..7. The row is set when the cube stops.
 		itsPosX = Mathf.FloorToInt(itsTransform.position.x + 4);
 		itsPosY = 10;
@@ -150,43 +133,40 @@ public class GameCubeRule : MonoBehaviour
 
 	public virtual void StopMove()
 	{
-		Transform val = null;
 		itsTestStatus = enumTestStatus.STOP;
 		// Resting y is a half-integer, so y -4.5 gives row 0.
 		itsPosY = Mathf.FloorToInt(itsTransform.position.y + 5);
 		itsMapTable[XyToIndex(itsPosX, itsPosY)] = this;
 		// Cubes parented onto this one rest or fall with it, so the change passes up the stack.
-		val = itsConnector.RefChild();
-		if ((bool)(Object)val)
+		Transform theChild = itsConnector.RefChild();
+		if (theChild)
 		{
-			((Component)val).GetComponent<GameCubeRule>().StopMove();
+			theChild.GetComponent<GameCubeRule>().StopMove();
 		}
 	}
 
 	public virtual void OverMove()
 	{
-		Transform val = null;
 		itsTestStatus = enumTestStatus.OVER;
 		itsPosY = Mathf.FloorToInt(itsTransform.position.y + 5);
 		itsMapTable[XyToIndex(itsPosX, itsPosY)] = this;
-		val = itsConnector.RefChild();
-		if ((bool)(Object)val)
+		Transform theChild = itsConnector.RefChild();
+		if (theChild)
 		{
-			Debug.Log((object)"Over Child");
-			((Component)val).GetComponent<GameCubeRule>().OverMove();
+			Debug.Log("Over Child");
+			theChild.GetComponent<GameCubeRule>().OverMove();
 		}
 	}
 
 	public virtual void StartMove()
 	{
-		Transform val = null;
 		itsTestStatus = enumTestStatus.FALL;
 		// The cell is cleared at the old row before the cube moves.
 		itsMapTable[XyToIndex(itsPosX, itsPosY)] = null;
-		val = itsConnector.RefChild();
-		if ((bool)(Object)val)
+		Transform theChild = itsConnector.RefChild();
+		if (theChild)
 		{
-			((Component)val).GetComponent<GameCubeRule>().StartMove();
+			theChild.GetComponent<GameCubeRule>().StartMove();
 		}
 	}
 
@@ -206,115 +186,90 @@ public class GameCubeRule : MonoBehaviour
 	/// </summary>
 	public virtual int SearchCubeMain()
 	{
-		GameCubeRule current = this;
-		GameCubeRule gameCubeRule = null;
-		int num = default(int);
-		int num2 = default(int);
-		int num3 = default(int);
 		itsTestStatus = enumTestStatus.MARK;
-		num = 1;
-		num3 = 0;
-		while (num3 < 4)
+		int theCount = 1;
+		for (int i = 0; i < 4; i++)
 		{
-			itsLinkedCube[num3] = null;
-			if (itsActualHand[num3])
+			itsLinkedCube[i] = null;
+			if (itsActualHand[i])
 			{
-				gameCubeRule = current.GetNextCube(num3);
-				if ((bool)(Object)gameCubeRule)
+				GameCubeRule theNextCube = GetNextCube(i);
+				if (theNextCube)
 				{
 					// A neighbour counts only if it has an arm pointing back, in the opposite
 					// direction (d + 2) % 4.
-					num2 = gameCubeRule.SearchCubeSub(checked(num3 + 2) % 4);
-					if (0 < num2)
+					int theSubCount = theNextCube.SearchCubeSub((i + 2) % 4);
+					if (0 < theSubCount)
 					{
-						itsLinkedCube[num3] = gameCubeRule;
-						num = checked(num + num2);
+						itsLinkedCube[i] = theNextCube;
+						theCount += theSubCount;
 					}
 				}
 			}
-			checked
-			{
-				num3++;
-			}
 		}
-		return num;
+		return theCount;
 	}
 
 	public virtual int SearchCubeSub(int theDirection)
 	{
-		GameCubeRule current = this;
-		GameCubeRule gameCubeRule = null;
-		int num = default(int);
-		int num2 = default(int);
-		int num3 = default(int);
-		num = 0;
+		int theCount = 0;
 		// Only resting cubes are joined. Falling, marked or removed ones return 0.
 		if (itsTestStatus == enumTestStatus.DONE || itsTestStatus == enumTestStatus.STOP)
 		{
 			if (itsActualHand[theDirection])
 			{
 				itsTestStatus = enumTestStatus.MARK;
-				num = 1;
-				num3 = 0;
-				while (num3 < 4)
+				theCount = 1;
+				for (int i = 0; i < 4; i++)
 				{
-					itsLinkedCube[num3] = null;
+					itsLinkedCube[i] = null;
 					// The arm leading back to the caller is skipped.
-					if (num3 != theDirection && itsActualHand[num3])
+					if (i != theDirection && itsActualHand[i])
 					{
-						gameCubeRule = current.GetNextCube(num3);
-						if ((bool)(Object)gameCubeRule)
+						GameCubeRule theNextCube = GetNextCube(i);
+						if (theNextCube)
 						{
-							num2 = gameCubeRule.SearchCubeSub(checked(num3 + 2) % 4);
-							if (0 < num2)
+							int theSubCount = theNextCube.SearchCubeSub((i + 2) % 4);
+							if (0 < theSubCount)
 							{
-								itsLinkedCube[num3] = gameCubeRule;
-								num = checked(num + num2);
+								itsLinkedCube[i] = theNextCube;
+								theCount += theSubCount;
 							}
 						}
-					}
-					checked
-					{
-						num3++;
 					}
 				}
 			}
 		}
-		return num;
+		return theCount;
 	}
 
 	private GameCubeRule GetNextCube(int theDirection)
 	{
 		GameCubeRule result = null;
-		result = null;
-		int num = theDirection;
-		switch (num)
+		switch (theDirection)
 		{
 		case 0:
 			if (itsPosY < 8)
 			{
-				result = itsMapTable[XyToIndex(itsPosX, checked(itsPosY + 1))];
+				result = itsMapTable[XyToIndex(itsPosX, itsPosY + 1)];
 			}
 			break;
 		case 1:
 			if (0 < itsPosX)
 			{
-				result = itsMapTable[XyToIndex(checked(itsPosX - 1), itsPosY)];
+				result = itsMapTable[XyToIndex(itsPosX - 1, itsPosY)];
 			}
 			break;
 		case 2:
 			if (0 < itsPosY)
 			{
-				result = itsMapTable[XyToIndex(itsPosX, checked(itsPosY - 1))];
+				result = itsMapTable[XyToIndex(itsPosX, itsPosY - 1)];
 			}
 			break;
-		default:
-			if (num == 3)
+		case 3:
+			if (itsPosX < 7)
 			{
-				if (itsPosX < 7)
-				{
-					result = itsMapTable[XyToIndex(checked(itsPosX + 1), itsPosY)];
-				}
+				result = itsMapTable[XyToIndex(itsPosX + 1, itsPosY)];
 			}
 			break;
 		}
@@ -327,19 +282,13 @@ public class GameCubeRule : MonoBehaviour
 	/// </summary>
 	public virtual void CleanCube(bool theDeleteFlag)
 	{
-		int num = default(int);
 		if (itsTestStatus == enumTestStatus.MARK)
 		{
-			num = 0;
-			while (num < 4)
+			for (int i = 0; i < 4; i++)
 			{
-				if ((bool)(Object)itsLinkedCube[num])
+				if (itsLinkedCube[i])
 				{
-					itsLinkedCube[num].CleanCube(theDeleteFlag);
-				}
-				checked
-				{
-					num++;
+					itsLinkedCube[i].CleanCube(theDeleteFlag);
 				}
 			}
 			if (theDeleteFlag)
@@ -361,23 +310,16 @@ public class GameCubeRule : MonoBehaviour
 	/// </summary>
 	public static int GetTopHeight()
 	{
-		int num = default(int);
-		num = 71;
-		while (0 <= num)
+		int theIndex = 71;
+		while (0 <= theIndex)
 		{
-			if ((bool)(Object)itsMapTable[num])
+			if (itsMapTable[theIndex])
 			{
 				break;
 			}
-			checked
-			{
-				num--;
-			}
+			theIndex--;
 		}
-		checked
-		{
-			return (num + 8) / 8;
-		}
+		return (theIndex + 8) / 8;
 	}
 
 	/// <summary>
@@ -385,11 +327,10 @@ public class GameCubeRule : MonoBehaviour
 	/// </summary>
 	public static void InitializeTable()
 	{
-		int num = default(int);
-		if (!(bool)(Object)itsGameSequence)
+		if (!itsGameSequence)
 		{
 			itsGameSequence = (GameSequence)GameObject.Find("GameWorldController").GetComponent(typeof(GameSequence));
-			itsScoreManager = (ScoreManager)((Component)itsGameSequence).GetComponent(typeof(ScoreManager));
+			itsScoreManager = (ScoreManager)itsGameSequence.GetComponent(typeof(ScoreManager));
 			itsMapTable = new GameCubeRule[72];
 			itsLinkTableU = new bool[6];
 			itsLinkTableU[0] = false;
@@ -420,26 +361,14 @@ public class GameCubeRule : MonoBehaviour
 			itsLinkTableR[4] = true;
 			itsLinkTableR[5] = true;
 		}
-		num = 0;
-		while (num < 72)
+		for (int i = 0; i < 72; i++)
 		{
-			itsMapTable[num] = null;
-			checked
-			{
-				num++;
-			}
+			itsMapTable[i] = null;
 		}
 	}
 
 	private static int XyToIndex(int theX, int theY)
 	{
-		checked
-		{
-			return theY * 8 + theX;
-		}
-	}
-
-	public virtual void Main()
-	{
+		return theY * 8 + theX;
 	}
 }
