@@ -67,9 +67,8 @@ public class MasterController : MonoBehaviour {
 
             yield return new WaitForSeconds (0.1f);
 
-            int iLocal0 = (itsResult);
             // A result of 1 starts a game; any other nonzero result moves to END.
-            if (iLocal0 == 1) {
+            if (itsResult == 1) {
                 itsPhase = (enumMasterPhase.GAME);
 
                 itsResult = (0);
@@ -102,7 +101,7 @@ public class MasterController : MonoBehaviour {
                 GUI.matrix = itsGuiMatrix;
                 
                 GUI.BeginGroup (new Rect (120, 20, 560, 560));
-                GUI.Label (new Rect (0, 0, 560f, 560f), (((("終了しました。" + "\n") + "ウインドウを閉じて下さい。")) as string), itsDisplayStyle);
+                GUI.Label (new Rect (0, 0, 560f, 560f), "終了しました。" + "\n" + "ウインドウを閉じて下さい。", itsDisplayStyle);
                 GUI.EndGroup();
     	    }
     	}
