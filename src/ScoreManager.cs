@@ -442,10 +442,10 @@ public class ScoreManager : MonoBehaviour {
 				float theAlphaAll	= Mathf.Clamp01( 1 - itsScoreMove );
 				
 				// 色
-				Color theStautsColor	= itsLabelStyle1.normal.textColor;
-				theStautsColor.a		= theAlphaAll;
+				Color theStatusColor	= itsLabelStyle1.normal.textColor;
+				theStatusColor.a		= theAlphaAll;
 				// The status labels fade out over the same one-second slide.
-				itsLabelStyle1.normal.textColor	= theStautsColor;
+				itsLabelStyle1.normal.textColor	= theStatusColor;
 				
 				// スコア・ラベル
 				GUI.Label( new Rect( 35, 400, 110, 25 ), "Score", itsLabelStyle1 );

@@ -11,7 +11,7 @@ public class TitleDisplay : MonoBehaviour {
 	
 	private enumTitlePhase itsTitlePhase;					// タイトル状態
 	
-	private float		itsGoupPosY;						// グループ縦位置
+	private float		itsGroupPosY;						// グループ縦位置
 	private float		itsGroupSpeedY;						// グループ縦スピード
 
 	private Matrix4x4	itsGuiMatrix;						// UGUI用マトリクス
@@ -21,7 +21,7 @@ public class TitleDisplay : MonoBehaviour {
 	public virtual void  Start (){
 		
 		// Starts above the view and slides down to 50 at 150 per second, about one second.
-		itsGoupPosY 		= -100;
+		itsGroupPosY 		= -100;
 		itsTitlePhase		= enumTitlePhase.OPENING;
 		
 		itsGuiMatrix = ScreenManager.GetGuiMatrix( Vector2.zero, 1, 0 );
@@ -34,7 +34,7 @@ public class TitleDisplay : MonoBehaviour {
 	/// </summary>
 	public virtual void OnGUI (){
 
-		int theGoupPosY;
+		int theGroupPosY;
 		
 		// 隠匿中でないなら
 		if ( itsTitlePhase != enumTitlePhase.HIDE ){
@@ -46,13 +46,13 @@ public class TitleDisplay : MonoBehaviour {
 				// 準備中
 				case enumTitlePhase.OPENING:
 				
-					itsGoupPosY		+= 150 * Time.deltaTime;
+					itsGroupPosY		+= 150 * Time.deltaTime;
 					
 					// 停止位置を越えたら
-					if ( itsGoupPosY > 50 ){
+					if ( itsGroupPosY > 50 ){
 						
 						// 停止位置に設置、運行停止に切替
-						itsGoupPosY		= 50;
+						itsGroupPosY		= 50;
 						itsTitlePhase	= enumTitlePhase.RUN;
 					}
 					
@@ -63,27 +63,27 @@ public class TitleDisplay : MonoBehaviour {
 				case enumTitlePhase.ENDING:
 				
 					// Slides back up at 50 per second, about 3 s from 50 to -100.
-					itsGoupPosY		-= 50 * Time.deltaTime;
+					itsGroupPosY		-= 50 * Time.deltaTime;
 					
 					// 停止位置を越えたら
-					if ( itsGoupPosY < -100 ){
+					if ( itsGroupPosY < -100 ){
 						
 						// 停止位置に設置、停止中に切替
-						itsGoupPosY		= -100;
+						itsGroupPosY		= -100;
 						itsTitlePhase	= enumTitlePhase.ENDED;
 					}
 				
 					break;
 			}
 			
-			theGoupPosY		= Mathf.RoundToInt( itsGoupPosY );
+			theGroupPosY		= Mathf.RoundToInt( itsGroupPosY );
 
 			useGUILayout = false;
 
 			GUI.matrix = itsGuiMatrix;
 
 
-			GUI.BeginGroup( new Rect( 620, theGoupPosY, 160, 100 ) );
+			GUI.BeginGroup( new Rect( 620, theGroupPosY, 160, 100 ) );
 			
 			// タイトルロゴ
 			if ( GUI.Button( new Rect( 16, 9, 128, 82 ), string.Empty, itsTitleStyle ) && itsTitlePhase == enumTitlePhase.RUN ) {
